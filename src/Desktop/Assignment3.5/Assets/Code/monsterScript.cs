@@ -67,7 +67,7 @@ public class monsterScript : MonoBehaviour
 	void shoot ()
 	{
 		if (Time.time > m_nextFire) {
-			Instantiate (m_bullet, new Vector3 (transform.position.x, transform.position.y, transform.position.z + 1f), transform.rotation);
+			Instantiate (m_bullet, transform.position + transform.forward, transform.rotation);
 			m_nextFire = Time.time + m_shootDelay;
 		}
 	}
