@@ -324,11 +324,10 @@ public static class Scene
 			rb.force = new ();
 			float bottom = Bounds (o).Item1.y;
 			o.transform.position += rb.velocity * dt;
-			foreach (var b in boxes) {
-				var box = Bounds (b);
-				float below = box.Item2.y - Bounds (o).Item1.y;
-				if (b.GetComponent<Rigidbody> () == null && bottom >= box.Item2.y - 0.001f && below > 0 && Overlap (Bounds (o), box, 5)) {
-					o.transform.position += new Vector3 (0, below, 0);
+			foreach (var b in boxes.Where (b => b.GetComponent<Rigidbody> () == null)) {
+				var (body, box) = (Bounds (o), Bounds (b));
+				if (bottom >= box.Item2.y - 0.001f && body.Item1.y < box.Item2.y && Overlap (body, box, 5)) {
+					o.transform.position += new Vector3 (0, box.Item2.y - body.Item1.y, 0);
 					rb.velocity.y = 0;
 				}
 			}
