@@ -103,7 +103,7 @@ public class playerScript : MonoBehaviour
 		if (Input.GetKeyUp (KeyCode.Escape)) {
 			endGame ();
 		}
-
+		
 		if (m_health < 0) {
 			m_health = 0;
 			dead ();
