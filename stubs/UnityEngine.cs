@@ -139,6 +139,9 @@ public class GameObject : Object
 		return c;
 	}
 	public T GetComponent<T> () where T : Component => components.OfType<T> ().FirstOrDefault ();
+	// a destroyed object has no transform and equals null, as in Unity
+	public static bool operator == (GameObject a, GameObject b) => a?.transform == b?.transform;
+	public static bool operator != (GameObject a, GameObject b) => !(a == b);
 	public static GameObject Find (string name) => Scene.objects.Find (o => o.name == name);
 }
 
@@ -288,6 +291,7 @@ public static class Scene
 			s.Send ("Update");
 		Step ();
 		objects.RemoveAll (destroyed.Contains);
+		destroyed.ForEach (o => o.transform = null);
 		destroyed.Clear ();
 		Input.last = new (Input.keys);
 		Time.time += Time.deltaTime;

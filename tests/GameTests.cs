@@ -168,6 +168,7 @@ public class GameTests
 		Assert.Contains (player, Scene.objects);
 		Program.Play ("100");
 		Assert.DoesNotContain (player, Scene.objects);
+		Program.Play ("10");
 	}
 
 	[Fact]

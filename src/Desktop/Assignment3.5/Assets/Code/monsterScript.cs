@@ -35,10 +35,12 @@ public class monsterScript : MonoBehaviour
 	{
 		Debug.DrawRay (transform.position, transform.forward * 70, Color.green);
 		
-		transform.LookAt (new Vector3 (m_player.transform.position.x, transform.position.y, m_player.transform.position.z));
+		if (m_player != null) {
+			transform.LookAt (new Vector3 (m_player.transform.position.x, transform.position.y, m_player.transform.position.z));
 		
-		if (Vector3.Distance (m_player.transform.position, transform.position) > 10f && Vector3.Distance (m_player.transform.position, transform.position) < 40f) {
-			transform.position = Vector3.MoveTowards (transform.position, m_player.transform.position, Time.deltaTime * 10f);
+			if (Vector3.Distance (m_player.transform.position, transform.position) > 10f && Vector3.Distance (m_player.transform.position, transform.position) < 40f) {
+				transform.position = Vector3.MoveTowards (transform.position, m_player.transform.position, Time.deltaTime * 10f);
+			}
 		}
 		
 		if (Physics.Raycast (transform.position, transform.forward * 80, out m_hit)) {
