@@ -49,14 +49,12 @@ public class mapGeneratorScript : MonoBehaviour
 	//Overloaded random generator functions
 	int RandomGen (int min, int max)
 	{   
-		int randomNumber = Random.Range (min, max);
-		return randomNumber;
+		return Random.Range (min, max);
 	}
 	
 	float RandomGen (float min, float max)
 	{   
-		float randomNumber = Random.Range (min, max);
-		return randomNumber;
+		return Random.Range (min, max);
 	}
 
 	void Render (GameObject spawnObject)

@@ -21,14 +21,12 @@ public class terrainScript : MonoBehaviour {
 
 	int RandomGen (int min, int max)
 	{   
-		int randomNumber = Random.Range (min, max);
-		return randomNumber;
+		return Random.Range (min, max);
 	}
 	
 	float RandomGen (float min, float max)
 	{   
-		float randomNumber = Random.Range (min, max);
-		return randomNumber;
+		return Random.Range (min, max);
 	}
 
 	void GenerateTerrain(Terrain terrain, float tileSize)
