@@ -36,7 +36,7 @@ public class terrainScript : MonoBehaviour {
 		for (int i = 0; i < terrain.terrainData.heightmapWidth; i++) {
 			for (int j = 0; j < terrain.terrainData.heightmapHeight; j++) {
 				
-				m_heightMap[i, j] = Mathf.PerlinNoise (((float)i / (float)terrain.terrainData.heightmapWidth )* tileSize, ((float)j / (float)terrain.terrainData.heightmapHeight)* tileSize) / m_antiHillHeight;
+				m_heightMap[i, j] = Mathf.PerlinNoise (((float)i / terrain.terrainData.heightmapWidth )* tileSize, ((float)j / terrain.terrainData.heightmapHeight)* tileSize) / m_antiHillHeight;
 			}
 		}
 
